@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class Laser : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (!GameManager.PlayerDied)
+        {
+            Character character = other.GetComponent<Character>();
+            // Only the player team sets off the alarm, and once set it stays set. A collider
+            // without a Character would throw here.
+            if (character.Team == Team.Player)
+            {
+                GameManager.AlarmTriggered = true;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,151 @@
+using System.IO;
+
+namespace HalfLifeMdl
+{
+    /// <summary>
+    /// One 112-byte sub-model record with its vertices, normals, per-vertex bone indices and
+    /// meshes.
+    /// </summary>
+    public class StudioModel
+    {
+        public const int SizeOf = 112;
+
+        public string name;
+        public int type;
+        public float boundingradius;
+
+        public int nummesh;
+        public int meshindex;
+
+        public int numverts;
+        public int vertinfoindex;
+        public int vertindex;
+        public int numnorms;
+        public int norminfoindex;
+        public int normindex;
+        public int numgroups;
+        public int groupindex;
+
+        public Vector3[] Vertices { get; set; }
+
+        public Vector3[] Normals { get; set; }
+
+        public int[] VerticesBoneIndex { get; set; }
+
+        public int[] NormalsBoneIndex { get; set; }
+
+        public StudioMesh[] Meshes { get; set; }
+
+        /// <summary>
+        /// Reads 64 + 12 * 4 = 112 bytes of fixed fields, then follows the offsets into the rest of
+        /// the file.
+        /// </summary>
+        internal void ReadFromByteArray(byte[] data, int startIndex)
+        {
+            DataReader reader = new DataReader(data);
+            reader.CurrentIndex = startIndex;
+
+            name = reader.ReadFixedString(64);
+            type = reader.ReadInt();
+            boundingradius = reader.ReadFloat();
+            nummesh = reader.ReadInt();
+            meshindex = reader.ReadInt();
+            numverts = reader.ReadInt();
+            vertinfoindex = reader.ReadInt();
+            vertindex = reader.ReadInt();
+            numnorms = reader.ReadInt();
+            norminfoindex = reader.ReadInt();
+            normindex = reader.ReadInt();
+            numgroups = reader.ReadInt();
+            groupindex = reader.ReadInt();
+
+            FillVertices(data);
+            FillNormals(data);
+            // Bone indices are one byte each, so each value lies between 0 and 255; numverts is
+            // shared with Vertices, keeping both arrays the same length.
+            FillVerticesBoneIndex(data);
+            FillNormalsBoneIndex(data);
+
+            CheckRange(data, meshindex, nummesh, StudioMesh.SizeOf);
+            Meshes = new StudioMesh[nummesh];
+            for (int i = 0; i < nummesh; i++)
+            {
+                StudioMesh mesh = new StudioMesh();
+                // Stride 20 must equal StudioMesh.SizeOf.
+                mesh.ReadFromByteArray(data, meshindex + (20 * i));
+                Meshes[i] = mesh;
+            }
+        }
+
+        private void FillVerticesBoneIndex(byte[] data)
+        {
+            // Size 1 here because each bone index is a single byte.
+            CheckRange(data, vertinfoindex, numverts, 1);
+            VerticesBoneIndex = new int[numverts];
+
+            DataReader reader = new DataReader(data);
+            reader.CurrentIndex = vertinfoindex;
+
+            for (int i = 0; i < numverts; i++)
+            {
+                VerticesBoneIndex[i] = reader.ReadByte();
+            }
+        }
+
+        private void FillNormalsBoneIndex(byte[] data)
+        {
+            CheckRange(data, norminfoindex, numnorms, 1);
+            NormalsBoneIndex = new int[numnorms];
+
+            DataReader reader = new DataReader(data);
+            reader.CurrentIndex = norminfoindex;
+
+            for (int i = 0; i < numnorms; i++)
+            {
+                NormalsBoneIndex[i] = reader.ReadByte();
+            }
+        }
+
+        private void FillVertices(byte[] data)
+        {
+            // Size 12 covers three 4-byte floats per vertex.
+            CheckRange(data, vertindex, numverts, 12);
+            Vertices = new Vector3[numverts];
+
+            DataReader reader = new DataReader(data);
+            reader.CurrentIndex = vertindex;
+
+            for (int i = 0; i < numverts; i++)
+            {
+                Vertices[i] = reader.ReadVector3();
+            }
+        }
+
+        private void FillNormals(byte[] data)
+        {
+            CheckRange(data, normindex, numnorms, 12);
+            Normals = new Vector3[numnorms];
+
+            DataReader reader = new DataReader(data);
+            reader.CurrentIndex = normindex;
+
+            for (int i = 0; i < numnorms; i++)
+            {
+                Normals[i] = reader.ReadVector3();
+            }
+        }
+
+        /// <summary>
+        /// Same bounds rule as in StudioHeader: zero counts are skipped, negative values are
+        /// rejected, and the end is computed in long.
+        /// </summary>
+        private static void CheckRange(byte[] data, int offset, int count, int size)
+        {
+            if (count == 0)
+                return;
+
+            if (count < 0 || offset < 0 || (long)offset + (long)count * size > data.Length)
+                throw new InvalidDataException("Count or offset lies outside the file data.");
+        }
+    }
+}
