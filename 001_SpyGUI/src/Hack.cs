@@ -168,7 +168,7 @@ public class Hack : MonoBehaviour
             Character character = other.GetComponent<Character>();
             // Assumes every collider entering has a Character component. GetComponent returns null
             // otherwise.
-            if (character.Team == Team.Player)
+            if (character.Team == Team.PlayerTeam)
             {
                 inside = true;
                 if (!open)
@@ -185,7 +185,7 @@ public class Hack : MonoBehaviour
         if (!GameManager.PlayerDied)
         {
             Character character = other.GetComponent<Character>();
-            if (character.Team == Team.Player)
+            if (character.Team == Team.PlayerTeam)
             {
                 if (inside == true)
                 {
@@ -212,7 +212,7 @@ public class Hack : MonoBehaviour
         if (!GameManager.PlayerDied)
         {
             Character character = other.GetComponent<Character>();
-            if (character.Team == Team.Player)
+            if (character.Team == Team.PlayerTeam)
             {
                 inside = false;
                 showGUI = false;

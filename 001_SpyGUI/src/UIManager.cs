@@ -437,9 +437,53 @@ public class UIManager : MonoBehaviour
 
         xmlDocument.Save(fileName);
     }
+    /// <summary>
+    /// Rebuilds the saved frames as plain UIFrames under RootObject, which stands for the saved
+    /// root: each keeps its saved ID, owner, place among its siblings and position parameters.
+    /// The current root keeps its own parameters.
+    /// </summary>
     public static void LoadFromXml(string filename)
     {
+        XmlDocument xmlDocument = new XmlDocument();
+        xmlDocument.Load(filename);
+        XmlElement xmlRoot = xmlDocument.DocumentElement;
 
+        Instance.defaultWidth = Convert.ToSingle(xmlRoot.Attributes["defaultWidth"].Value);
+        Instance.defaultHeight = Convert.ToSingle(xmlRoot.Attributes["defaultHeight"].Value);
+        Instance.horizontalScaleValue = Instance.lastWidth / Instance.defaultWidth;
+        Instance.verticalScaleValue = Instance.lastHeight / Instance.defaultHeight;
+
+        // Frames come in document order, each owner before its children and siblings front-first;
+        // the first is the saved root. A subclass may wrap its UIFrame element, as
+        // UIDictionaryPage does.
+        XmlNodeList frameNodes = xmlRoot["RootObject"].SelectNodes(".//UIFrame");
+        int rootID = Convert.ToInt32(frameNodes[0]["UIRegion"]["UIObject"].Attributes["ID"].Value);
+
+        // The saved root's ID points at RootObject while loading, then gets its old entry back.
+        UIObject previousObject;
+        bool hadPreviousObject = Instance.ObjectList.TryGetValue(rootID, out previousObject);
+        Instance.ObjectList[rootID] = RootObject;
+
+        for (int i = 1; i < frameNodes.Count; ++i)
+        {
+            UIFrame frame = new UIFrame(frameNodes[i]);
+            Instance.ObjectList[frame.UniqueID] = frame;
+            frame.Owner.UIChildrenList.Add(frame);
+        }
+
+        foreach (XmlNode parameterNode in xmlRoot["PositionParameters"].ChildNodes)
+        {
+            UIPositionParameter parameter = UIPositionParameter.LoadFromXml(parameterNode);
+            if (parameter.owner != RootObject)
+            {
+                parameter.owner.AddPositionParameter(parameter);
+            }
+        }
+
+        if (hadPreviousObject)
+            Instance.ObjectList[rootID] = previousObject;
+        else
+            Instance.ObjectList.Remove(rootID);
     }
 
  

@@ -84,6 +84,7 @@ namespace SpyGUI
         /// </summary>
         public UIFrame(XmlNode node) : base(node.FirstChild)
         {
+            uiChildrenList = new List<UIFrame>();
             alpha = Convert.ToSingle(node.Attributes["alpha"].Value);
             Text = node.Attributes["text"].Value;
             ShowBox = Convert.ToBoolean(node.Attributes["showBox"].Value);

@@ -103,6 +103,11 @@ namespace SpyGUI
             heightScale = Convert.ToSingle(node.Attributes["heightScale"].Value);
             relativeX = Convert.ToSingle(node.Attributes["relativeX"].Value);
             relativeY = Convert.ToSingle(node.Attributes["relativeY"].Value);
+            positionParameters = new List<UIPositionParameter>();
+            dependedPositionInfos = new List<UIRegion>();
+            childPositionInfos = new List<UIRegion>();
+            firstPositionParameters = new List<UIPositionParameter>();
+            secondPositionParameters = new List<UIPositionParameter>();
         }
         #endregion
 
