@@ -65,7 +65,7 @@ namespace Host
                 audio.Death2Audio = new AudioClip("Death2");
                 audio.Death3Audio = new AudioClip("Death3");
                 audio.AlarmAudio = new AudioClip("Alarm");
-                g.AddComponent<AudioSource>();
+                g.AddComponent<AudioSource>().loop = true;
                 g.AddComponent<PlayerStatsGUI>();
             });
             prefabs.PlayerPrefab = player;

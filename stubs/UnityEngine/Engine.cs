@@ -135,6 +135,7 @@ namespace UnityEngine
                 string level = pendingLevel;
                 pendingLevel = null;
                 LoadScene(level);
+                EndOfFrame();
             }
         }
 
@@ -146,6 +147,7 @@ namespace UnityEngine
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToArray()) DestroyNow(c);
                 go.destroyed = true;
+                go.transform.destroyed = true;
                 go.transform.SetParentLocal(null);
                 objects.Remove(go);
             }
