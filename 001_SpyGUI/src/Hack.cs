@@ -221,7 +221,6 @@ public class Hack : MonoBehaviour
                 for (int i = 0; i < NumberCount; i++)
                     pointer[i] = false;
 
-                ready = false;
                 GetComponentInChildren<SkinnedMeshRenderer>().material = main;
             }
         }

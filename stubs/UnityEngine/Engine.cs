@@ -246,17 +246,17 @@ namespace UnityEngine
 
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static float time { get { return inFixedStep ? fixedTime : scaledTime; } }
+        public static float time { get { return inFixedStep ? fixedTime : (float)scaledTime; } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float fixedTime { get; internal set; }
-        public static float realtimeSinceStartup { get; private set; }
+        public static float realtimeSinceStartup { get { return (float)realTime; } }
         public static int frameCount { get; private set; }
-        static float scaledTime;
+        static double scaledTime, realTime;
 
         internal static void BeginFrame()
         {
             frameCount++;
-            realtimeSinceStartup += Engine.FrameTime;
+            realTime = frameCount * (double)Engine.FrameTime;
             frameDelta = Engine.FrameTime * timeScale;
             scaledTime += frameDelta;
         }
@@ -264,7 +264,8 @@ namespace UnityEngine
         internal static void Reset()
         {
             timeScale = 1f;
-            fixedAccumulator = frameDelta = scaledTime = 0f;
+            fixedAccumulator = frameDelta = 0f;
+            scaledTime = realTime = 0;
             fixedTime = 0f;
             frameCount = 0;
             inFixedStep = false;
