@@ -60,7 +60,7 @@ public class CharacterBodyTests
     public void GuardDiesIntoARagdollThatTakesOverItsSkinAndCanBeUsed()
     {
         StartMission();
-        GameObject guard = Object.FindObjectOfType<NPC>().gameObject;
+        GameObject guard = ((NPC)Object.FindObjectsOfType(typeof(NPC))[0]).gameObject;
         GameObject body = (GameObject)Object.Instantiate(SpyModel());
         body.transform.parent = guard.transform;
         guard.AddComponent<Animator>();

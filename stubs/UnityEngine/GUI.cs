@@ -201,8 +201,7 @@ namespace UnityEngine
             nextControlName = null;
             Event e = Event.current;
             Rect area = Map(position);
-            if (e.type == EventType.MouseDown && e.mousePosition.x >= area.x && e.mousePosition.x < area.x + area.width
-                && e.mousePosition.y >= area.y && e.mousePosition.y < area.y + area.height)
+            if (e.type == EventType.MouseDown && area.Contains(e.mousePosition))
             {
                 focusedControl = id;
             }

@@ -294,9 +294,6 @@ namespace UnityEngine
             Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
             return new Vector3(r.x / r.w, r.y / r.w, r.z / r.w);
         }
-
-        // Only the top three rows: no projection.
-        public Vector3 MultiplyPoint3x4(Vector3 p) => this * new Vector4(p.x, p.y, p.z, 1f);
     }
 
     public struct Color

@@ -160,11 +160,6 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return FindObjectsOfType(typeof(T)).FirstOrDefault() as T;
-        }
     }
 
     public sealed class GameObject : Object
@@ -374,8 +369,7 @@ namespace UnityEngine
             get
             {
                 if (parentValue == null) return localScale;
-                Vector3 p = parentValue.lossyScale;
-                return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
+                return Vector3.Scale(parentValue.lossyScale, localScale);
             }
         }
 
@@ -397,22 +391,13 @@ namespace UnityEngine
             set { localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
 
-        public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
-
         public Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 s = lossyScale;
-            return position + rotation * new Vector3(point.x * s.x, point.y * s.y, point.z * s.z);
+            return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
@@ -421,8 +406,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             return new Vector3(local.x / s.x, local.y / s.y, local.z / s.z);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public int childCount { get { return children.Count; } }
 
@@ -433,7 +416,5 @@ namespace UnityEngine
         {
             return children.FirstOrDefault(c => c.gameObject.name == name);
         }
-
-        public Transform Find(string name) { return FindChild(name); }
     }
 }

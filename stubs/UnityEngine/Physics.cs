@@ -89,6 +89,13 @@ namespace UnityEngine
             return true;
         }
 
+        // The same two colliders, either way round, of the same kind.
+        static bool Same(Contact x, Contact y)
+        {
+            return x.trigger == y.trigger && ((ReferenceEquals(x.a, y.a) && ReferenceEquals(x.b, y.b))
+                || (ReferenceEquals(x.a, y.b) && ReferenceEquals(x.b, y.a)));
+        }
+
         static void Send(Contact c, string message)
         {
             if (message == "OnCollisionEnter")
@@ -116,18 +123,14 @@ namespace UnityEngine
                         || !Overlap(a, b))
                         continue;
                     Contact c = new Contact { a = a, b = b, trigger = a.isTrigger || b.isTrigger };
-                    bool known = _contacts.Exists(o => o.trigger == c.trigger
-                        && ((ReferenceEquals(o.a, a) && ReferenceEquals(o.b, b)) || (ReferenceEquals(o.a, b) && ReferenceEquals(o.b, a))));
-                    if (!known) Send(c, c.trigger ? "OnTriggerEnter" : "OnCollisionEnter");
+                    if (!_contacts.Exists(o => Same(o, c))) Send(c, c.trigger ? "OnTriggerEnter" : "OnCollisionEnter");
                     if (c.trigger) Send(c, "OnTriggerStay");
                     now.Add(c);
                 }
 
             foreach (Contact old in _contacts)
             {
-                bool kept = now.Exists(c => c.trigger == old.trigger
-                    && ((ReferenceEquals(c.a, old.a) && ReferenceEquals(c.b, old.b)) || (ReferenceEquals(c.a, old.b) && ReferenceEquals(c.b, old.a))));
-                if (!kept && old.trigger && old.a != null && old.b != null) Send(old, "OnTriggerExit");
+                if (!now.Exists(c => Same(c, old)) && old.trigger && old.a != null && old.b != null) Send(old, "OnTriggerExit");
             }
             _contacts = now;
         }
