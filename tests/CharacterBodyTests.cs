@@ -45,21 +45,10 @@ public class CharacterBodyTests
         return a * Vector3.forward == b * Vector3.forward && a * Vector3.up == b * Vector3.up;
     }
 
-    static GameObject StartMission()
-    {
-        // As the menu's Start button does: the mission scene with its player, then Q skips the intro.
-        Game.Load("MainMenu");
-        GameManager.StartGame();
-        Engine.Frame();
-        Game.Tap(KeyCode.Q);
-        Engine.Run(1.1f);
-        return GameManager.PlayerObject;
-    }
-
     [Fact]
     public void GuardDiesIntoARagdollThatTakesOverItsSkinAndCanBeUsed()
     {
-        StartMission();
+        Game.StartMission();
         GameObject guard = ((NPC)Object.FindObjectsOfType(typeof(NPC))[0]).gameObject;
         GameObject body = (GameObject)Object.Instantiate(SpyModel());
         body.transform.parent = guard.transform;
@@ -116,7 +105,7 @@ public class CharacterBodyTests
     [Fact]
     public void ModelIsPlacedArmedAndAnimatedFromTheCharactersState()
     {
-        GameObject player = StartMission();
+        GameObject player = Game.StartMission();
         Character character = player.GetComponent<Character>();
         GameObject spy = SpyModel();
         Animator anim = player.AddComponent<Animator>();
@@ -208,7 +197,7 @@ public class CharacterBodyTests
     [Fact]
     public void StepsWeaponChangeShotsAndOneDeathSound()
     {
-        GameObject player = StartMission();
+        GameObject player = Game.StartMission();
         Character character = player.GetComponent<Character>();
         AudioSource source = player.audio;
 

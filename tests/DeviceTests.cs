@@ -11,9 +11,7 @@ public class DeviceTests
     /// <summary>The mission running, the guard switched off; returns the player.</summary>
     static GameObject Mission(out NPC guard)
     {
-        Game.Load("Chapter1Scene1");
-        GameManager.StartGame();
-        Engine.Frame();
+        Game.LoadMission();
         Game.Tap(KeyCode.Q);
         guard = (NPC)Object.FindObjectsOfType(typeof(NPC))[0];
         guard.gameObject.SetActive(false);

@@ -20,6 +20,28 @@ internal static class Game
         Engine.LoadScene(scene);
     }
 
+    /// <summary>Loads the mission as the menu's Start button does: the scene with its player, intro running.</summary>
+    public static void LoadMission()
+    {
+        Load("Chapter1Scene1");
+        GameManager.StartGame();
+        Engine.Frame();
+    }
+
+    /// <summary>Q skips the intro, then the fade-in runs out; returns the player.</summary>
+    public static GameObject SkipIntro()
+    {
+        Tap(KeyCode.Q);
+        Engine.Run(1.1f);
+        return GameManager.PlayerObject;
+    }
+
+    public static GameObject StartMission()
+    {
+        LoadMission();
+        return SkipIntro();
+    }
+
     /// <summary>Presses a key for one frame, then releases it.</summary>
     public static void Tap(KeyCode key)
     {

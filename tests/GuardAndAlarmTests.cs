@@ -10,11 +10,7 @@ public class GuardAndAlarmTests
     /// <summary>Starts Chapter1Scene1 as the main menu does, skips the intro and runs until time is unfrozen.</summary>
     static NPC StartMission()
     {
-        Game.Load("Chapter1Scene1");
-        GameManager.StartGame();
-        Engine.Frame();
-        Game.Tap(KeyCode.Q);
-        Engine.Run(1.1f);
+        Game.StartMission();
         Assert.Equal(1f, Time.timeScale);
         return (NPC)Object.FindObjectsOfType(typeof(NPC))[0];
     }

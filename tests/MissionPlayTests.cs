@@ -8,18 +8,15 @@ public class MissionPlayTests
     /// <summary>Starts the mission as the menu's Start does, skips the intro and waits out the fade-in.</summary>
     static Character StartMission()
     {
-        Game.Load("Chapter1Scene1");
-        GameManager.StartGame();
-        Engine.Frame();
+        Game.LoadMission();
         return SkipIntro();
     }
 
     static Character SkipIntro()
     {
-        Game.Tap(KeyCode.Q);
-        Engine.Run(1.1f);
+        GameObject player = Game.SkipIntro();
         Assert.True(GameManager.MissionStarted);
-        return GameManager.PlayerObject.GetComponent<Character>();
+        return player.GetComponent<Character>();
     }
 
     static Character Guard() { return ((NPC)Object.FindObjectsOfType(typeof(NPC))[0]).Character; }

@@ -68,12 +68,7 @@ public class SceneryAndModelTests
     [Fact]
     public void KillBoxSetsTheHealthOfACharacterTouchingItToZero()
     {
-        Game.Load("Chapter1Scene1");
-        GameManager.StartGame();
-        Engine.Frame();
-        Game.Tap(KeyCode.Q);
-        Engine.Run(1.1f);
-        Character player = GameManager.PlayerObject.GetComponent<Character>();
+        Character player = Game.StartMission().GetComponent<Character>();
         Assert.True(player.CurrentHealth > 0);
 
         GameObject spikes = new GameObject("Spikes", typeof(OnTouchKillCharacter));
