@@ -40,9 +40,9 @@ public class ModelReaderTests
         Assert.Equal(1f, Assert.Single(model.Normals).Z);
         Assert.Equal(new[] { 0 }, model.NormalsBoneIndex);
 
-        // The strip 0,1,2,3 gives (0,1,2) and (1,2,3): the reader does not flip every other
-        // triangle. The fan 4,3,2,1 gives (4,3,2) and (4,2,1).
-        Assert.Equal(new[] { 0, 1, 2, 1, 2, 3, 4, 3, 2, 4, 2, 1 }, Assert.Single(model.Meshes).Triangles);
+        // The strip 0,1,2,3 gives (0,1,2) and (2,1,3): every second strip triangle is flipped.
+        // The fan 4,3,2,1 gives (4,3,2) and (4,2,1).
+        Assert.Equal(new[] { 0, 1, 2, 2, 1, 3, 4, 3, 2, 4, 2, 1 }, Assert.Single(model.Meshes).Triangles);
 
         StudioSequenceDescription seq = Assert.Single(header.Sequences);
         Assert.Equal(("idle", 30f, 12, 1f, 1), (seq.label, seq.fps, seq.numframes, seq.blendend[1], seq.exitnode));

@@ -126,7 +126,7 @@ public class SceneryAndModelTests
         Vector3[] expected = { new(1, 0, 0), new(1, 1, 0), new(-2, 0, 0), new(-2, 1, 0), new(-1, 0, 1) };
         Assert.Equal(expected.Length, mesh.vertices.Length);
         for (int i = 0; i < expected.Length; i++) Near(expected[i], mesh.vertices[i]);
-        Assert.Equal(new[] { 0, 1, 2, 1, 2, 3, 4, 3, 2, 4, 2, 1 }, mesh.triangles);
+        Assert.Equal(new[] { 0, 1, 2, 2, 1, 3, 4, 3, 2, 4, 2, 1 }, mesh.triangles);
         Assert.Equal(new Vector2[5], mesh.uv);
 
         Assert.Equal(1, model.transform.childCount);

@@ -94,11 +94,11 @@ namespace HalfLifeMdl
                 }
                 else
                 {
-                    // Positive count: triangle strip
+                    // Positive count: triangle strip, every second triangle flipped to keep the winding
                     for (int x = 0; x < verticesInTri.Length - 2; ++x)
                     {
-                        Triangles.Add(verticesInTri[x]);
-                        Triangles.Add(verticesInTri[x+1]);
+                        Triangles.Add(verticesInTri[x + x % 2]);
+                        Triangles.Add(verticesInTri[x + 1 - x % 2]);
                         Triangles.Add(verticesInTri[x+2]);
                     }
                 }
