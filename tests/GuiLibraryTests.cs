@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SpyGUI;
 using UnityEngine;
 using Xunit;
@@ -137,6 +138,7 @@ public class GuiLibraryTests
         UIInventorySlot first = new UIInventorySlot(root, At(root, 100, 100, 64, 64));
         UIInventorySlot second = new UIInventorySlot(root, At(root, 300, 100, 64, 64));
         UIInventorySlot vetoing = new UIInventorySlot(root, At(root, 500, 100, 64, 64));
+        UIInventorySlot third = new UIInventorySlot(root, At(root, 100, 300, 64, 64));
         vetoing.ItemAttach += (slot, it) => false;
         var attached = new List<UIInventorySlot>();
         second.ItemAttachDone += (slot, it) => attached.Add(slot);
@@ -164,6 +166,35 @@ public class GuiLibraryTests
         Assert.Same(item, second.CurrentItem);
         Assert.Null(first.CurrentItem);
         Assert.Equal(new[] { second }, attached);
+        Assert.Equal("308 108 48 48", R(item));
+
+        // It is picked up again from the slot that holds it.
+        Mouse(320, 120);
+        Input.PressMouse(0);
+        Engine.Frame();
+        Mouse(120, 320);
+        Input.ReleaseMouse(0);
+        Engine.Frame();
+        Assert.Same(item, third.CurrentItem);
+        Assert.Equal("108 308 48 48", R(item));
+    }
+
+    [Fact]
+    public void RemovedRuleNoLongerPlacesItsRegionWhileItsAnchorStaysForTheOtherRule()
+    {
+        UIFrame root = Load();
+        UIFrame right = new UIFrame(root, P.AnchorToSideParameter(root, AnchorSide.Right, AnchorToSideType.Inner, 100),
+            P.AnchorToSideParameter(root, AnchorSide.Top, AnchorToSideType.Inner, 50), P.SetWidth(100, ScaleType.None), P.SetHeight(100, ScaleType.None));
+        P top = P.AnchorToSideParameter(right, AnchorSide.Bottom, AnchorToSideType.Outer, 0);
+        UIFrame frame = new UIFrame(root, top, P.AnchorToSideParameter(right, AnchorSide.Left, AnchorToSideType.Inner, 0), P.SetWidth(40, ScaleType.None), P.SetHeight(20, ScaleType.None));
+        Engine.Frame();
+        Assert.Equal("824 150 40 20", R(frame));
+
+        frame.RemovePositionParameter(top);
+        Screen.SetResolution(2048, 768, false);
+        Engine.Frame();
+
+        Assert.Equal("1848 0 40 20", R(frame));
     }
 
     [Fact]
@@ -292,6 +323,8 @@ public class GuiLibraryTests
         try
         {
             UIManager.SaveToXml(file);
+            // A fresh start: the ID counter begins again.
+            typeof(UIObject).GetField("lastUniqueID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             Engine.LoadScene("Gui");
             UIManager.LoadFromXml(file);
         }
@@ -299,6 +332,8 @@ public class GuiLibraryTests
 
         Assert.Equal(5, saved.Length);
         Assert.Equal(saved, Tree(UIManager.RootObject));
+        UIFrame later = new UIFrame(UIManager.RootObject, P.FitTo(UIManager.RootObject));
+        Assert.True(later.UniqueID > UIManager.Instance.ObjectList.Keys.Where(id => id != later.UniqueID).Max());
     }
 
     class Target

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace SpyGUI
@@ -47,11 +48,23 @@ namespace SpyGUI
                 lastSlot.CurrentItem = null;
                 lastSlot = NewSlot;
                 NewSlot.CurrentItem = this;
+                AnchorToSlot();
                 // ItemSlot already returns NewSlot here, so the item attaches to the new slot.
                 ChangeOwner(ItemSlot);
                 // Centers the item: slot 64 wide and item 48 wide gives an offset of 8.
                 RelativeX = (ItemSlot.Width - Width) / 2.0f;
                 RelativeY = (ItemSlot.Height - Height) / 2.0f;
+            }
+        }
+
+        // Points the Top and Left parameters at the slot that now holds the item.
+        private void AnchorToSlot()
+        {
+            foreach (var parameter in positionParameters.Where(x => x.anchorTo != null).ToList())
+            {
+                RemovePositionParameter(parameter);
+                parameter.anchorTo = lastSlot;
+                AddPositionParameter(parameter);
             }
         }
 
@@ -127,6 +140,7 @@ namespace SpyGUI
                             newSlot.CurrentItem = this;
                             ChangeOwner(newSlot);
                             lastSlot = newSlot;
+                            AnchorToSlot();
                             newSlot.OnItemAttachDone();
                         }
                         else

@@ -27,13 +27,15 @@ namespace SpyGUI
         }
 
         /// <summary>
-        /// This constructor neither registers the object nor advances lastUniqueID. A non-empty
-        /// owner ID must already be present in ObjectList, and an empty one means no owner.
+        /// This constructor does not register the object; it moves lastUniqueID past the loaded ID,
+        /// so objects made later get new IDs. A non-empty owner ID must already be present in
+        /// ObjectList, and an empty one means no owner.
         /// </summary>
         public UIObject(XmlNode node)
         {
             Name = node.Attributes["name"].Value;
             UniqueID = Convert.ToInt32(node.Attributes["ID"].Value);
+            lastUniqueID = Math.Max(lastUniqueID, UniqueID);
             string ownerValue = node.Attributes["owner"].Value;
             if (ownerValue != string.Empty)
             {

@@ -165,11 +165,16 @@ namespace SpyGUI
         {
             positionParameters.Remove(positionParameter);
 
-            if (positionParameter.anchorTo != null)
+            // The anchor stays linked while another parameter still uses it.
+            if (positionParameter.anchorTo != null && !positionParameters.Any(x => x.anchorTo == positionParameter.anchorTo))
             {
                 dependedPositionInfos.Remove(positionParameter.anchorTo);
                 positionParameter.anchorTo.RemoveChildRegion(this);
             }
+
+            firstPositionParameters = positionParameters.Where(x => x.executeType == UIPositionParameter.PositionParameterExecuteType.BeforeCalculations).ToList();
+
+            secondPositionParameters = positionParameters.Where(x => x.executeType == UIPositionParameter.PositionParameterExecuteType.AfterCalculations).ToList();
 
             this.SetNonUpdatedWithChildren();
 
