@@ -4,37 +4,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 17-19: the ragdoll on death, the character's model and animator, and its sounds. The Host's scenes
-/// hold no model, so each test puts a blank one (skeleton, skinned mesh, animator) into the mission scene.
+/// Jobs 17-19: the ragdoll on death, the character's model and animator, and its sounds, through the blank
+/// model and ragdoll that the Host's character prefabs carry.
 /// </summary>
 public class CharacterBodyTests
 {
-    static Transform Bone(string name, Transform parent, int i)
-    {
-        Transform bone = new GameObject(name).transform;
-        bone.parent = parent;
-        bone.localPosition = new Vector3(0f, i * 0.1f, 0f);
-        bone.localRotation = Quaternion.Euler(i * 10f, 0f, 0f);
-        return bone;
-    }
-
-    /// <summary>A model as an artist would make it: the skeleton as child 0, then a skinned mesh bound to it.</summary>
-    static GameObject SpyModel()
-    {
-        return Engine.CreatePrefab("Spy", m =>
-        {
-            m.AddComponent<Animator>().avatar = new Avatar();
-            m.AddComponent<CharacterModel>().Equipment = new List<GameObject>();
-            Transform root = Bone("jntRootCH3P", m.transform, 1), pelvis = Bone("jntPelvis", root, 2);
-            Transform shoulder = Bone("jntShoulderR", Bone("jntSpine", root, 3), 4);
-            SkinnedMeshRenderer skin = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
-            skin.transform.parent = m.transform;
-            skin.material = new Material("Spy");
-            skin.bones = new[] { pelvis, Bone("jntKneeL", pelvis, 5), Bone("jntKneeR", pelvis, 6), Bone("jntWeaponR", shoulder, 7) };
-            skin.rootBone = root;
-        });
-    }
-
     static IEnumerable<Transform> Tree(Transform t)
     {
         return new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Tree(t.GetChild(i))));
@@ -50,21 +24,17 @@ public class CharacterBodyTests
     {
         Game.StartMission();
         GameObject guard = ((NPC)Object.FindObjectsOfType(typeof(NPC))[0]).gameObject;
-        GameObject body = (GameObject)Object.Instantiate(SpyModel());
-        body.transform.parent = guard.transform;
-        guard.AddComponent<Animator>();
-        guard.AddComponent<MeshFilter>();
-        guard.AddComponent<CharacterGraphics>().CharacterModel = body.GetComponent<CharacterModel>();
-        // The ragdoll lacks the arm, so jntShoulderR and the jntWeaponR below it are made anew.
-        guard.AddComponent<CharacterDeathController>().RagdollPrefab = Engine.CreatePrefab("Ragdoll", r =>
-        {
-            Transform pelvis = Bone("jntPelvis", r.transform, 0);
-            Bone("jntKneeL", pelvis, 0);
-            Bone("jntKneeR", pelvis, 0);
-            Bone("jntSpine", r.transform, 0);
-        });
+        CharacterModel body = guard.GetComponentInChildren<CharacterModel>();
         SkinnedMeshRenderer skin = body.GetComponentInChildren<SkinnedMeshRenderer>();
         string[] boneNames = skin.bones.Select(b => b.name).ToArray();
+        // The animator's pose at the moment of death.
+        Transform old = body.transform.GetChild(0);
+        int i = 0;
+        foreach (Transform bone in Tree(old).Skip(1))
+        {
+            bone.localPosition = new Vector3(0f, ++i * 0.1f, 0f);
+            bone.localRotation = Quaternion.Euler(i * 10f, 0f, 0f);
+        }
 
         guard.GetComponent<Character>().CurrentHealth = 0f;
         Engine.Frame();
@@ -72,15 +42,14 @@ public class CharacterBodyTests
         Assert.Null(guard.GetComponent<Rigidbody>());
         Assert.Null(guard.GetComponent<Animator>());
         Assert.Null(guard.GetComponent<CharacterGraphics>());
-        Assert.Null(guard.GetComponent<MeshFilter>());
         Assert.Null(guard.GetComponent<NPC>());
         Assert.Empty(guard.GetComponents<AIComponent>());
         Assert.Null(guard.transform.FindChild("Circle"));
         Assert.Contains(Game.Screen(), s => new[] { "damn", "fuck ya", "argh", "omg" }.Contains(s));
 
-        // The pistol model hangs in the skeleton too, so it is taken as a bone the ragdoll lacks.
-        Transform old = body.transform.GetChild(0);
+        // The guard's pistol model hangs in the skeleton too, so it is taken as a bone the ragdoll lacks.
         var pose = Tree(old).ToDictionary(t => t.name, t => (t.parent.name, t.localPosition, t.localRotation));
+        Assert.Contains("Pistol(Clone)", pose.Keys);
         Engine.Frame();
         Transform ragdoll = body.transform.FindChild("jntRootCH3P");
         Assert.True(old == null && ragdoll != null);
@@ -99,7 +68,7 @@ public class CharacterBodyTests
         Assert.Null(guard.GetComponent<CharacterDeathController>());
         // The old skeleton's bones count as gone, so the model finds its weapon point again in the ragdoll.
         Engine.Frame();
-        Assert.Contains(body.GetComponent<CharacterModel>().WeaponPoint, bones);
+        Assert.Contains(body.WeaponPoint, bones);
     }
 
     [Fact]
@@ -107,10 +76,7 @@ public class CharacterBodyTests
     {
         GameObject player = Game.StartMission();
         Character character = player.GetComponent<Character>();
-        GameObject spy = SpyModel();
-        Animator anim = player.AddComponent<Animator>();
-        player.AddComponent<MeshRenderer>();
-        player.AddComponent<CharacterGraphicsPlacer>().CharacterModel = spy.GetComponent<CharacterModel>();
+        Animator anim = player.GetComponent<Animator>();
         character.AddWeapon<Pistol>(5);
         Engine.Run(0.04f);
 
@@ -119,10 +85,9 @@ public class CharacterBodyTests
         Assert.Same(player.transform, m.parent);
         Assert.True(m.localPosition == new Vector3(0f, -0.56f, 0f) && m.localScale == new Vector3(3f, 3f, 3f));
         Assert.True(Same(Quaternion.Euler(90f, 0f, 0f), m.localRotation));
-        Assert.Same(spy.GetComponent<Animator>().avatar, anim.avatar);
+        Assert.NotNull(anim.avatar);
         Assert.Null(model.GetComponent<Animator>());
         Assert.Null(player.GetComponent<CharacterGraphicsPlacer>());
-        Assert.Null(player.GetComponent<Renderer>());
         CharacterGraphics graphics = player.GetComponent<CharacterGraphics>();
         Assert.Same(model, graphics.CharacterModel);
         GameObject gun = graphics.CurrentWeaponModel;

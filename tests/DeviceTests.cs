@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -187,17 +186,14 @@ public class DeviceTests
         Assert.False(me.OnSafeZone);
     }
 
+    /// <summary>A guard of the Host's prefab killed into its ragdoll; returns the ragdoll's knees.</summary>
     static Rigidbody[] Body(Vector3 at)
     {
-        GameObject body = Trigger("Body", at, 2f);
-        body.AddComponent<Character>().CurrentHealth = 0f;
-        body.AddComponent<UsableObject>();
-        GameObject model = Child("Model", body);
-        model.SetActive(false);
-        model.AddComponent<CharacterModel>().Equipment = new List<GameObject>();
-        model.SetActive(true);
-        GameObject hips = Child("jntHips", Child("jntRootCH3P", model));
-        return new[] { Child("jntKneeL", hips).AddComponent<Rigidbody>(), Child("jntKneeR", hips).AddComponent<Rigidbody>() };
+        GameObject body = (GameObject)Object.Instantiate(PrefabManager.NPC, at, Quaternion.identity);
+        body.GetComponent<Character>().CurrentHealth = 0f;
+        Engine.Run(0.06f);
+        Transform root = body.GetComponentInChildren<CharacterModel>().transform.FindChild("jntRootCH3P");
+        return new[] { root.FindChild("jntKneeL").rigidbody, root.FindChild("jntKneeR").rigidbody };
     }
 
     [Fact]

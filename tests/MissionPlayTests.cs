@@ -202,10 +202,6 @@ public class MissionPlayTests
     {
         Character c = StartMission();
         Character guard = Guard();
-        GameObject graphics = new GameObject("Graphics");
-        graphics.transform.parent = guard.transform;
-        new GameObject("Skeleton").transform.parent = graphics.transform;
-        guard.gameObject.AddComponent<CharacterDeathController>().RagdollPrefab = Engine.CreatePrefab("Ragdoll", r => { });
         c.AddWeapon<Pistol>(20);
         c.CurrentStamina = 3f;
 

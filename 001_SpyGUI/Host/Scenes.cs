@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Host
@@ -12,7 +13,7 @@ namespace Host
 
         public static GameObject GameManagerPrefab { get; private set; }
 
-        static GameObject guardPrefab;
+        static GameObject guardPrefab, characterModelPrefab, ragdollPrefab;
 
         /// <summary>Makes the prefabs and registers the scenes.</summary>
         public static void Register()
@@ -25,6 +26,18 @@ namespace Host
 
         static GameObject MakePrefabs()
         {
+            characterModelPrefab = Engine.CreatePrefab("CharacterModel", m =>
+            {
+                m.AddComponent<Animator>().avatar = new Avatar();
+                m.AddComponent<CharacterModel>().Equipment = new List<GameObject>();
+                Transform[] bones = Bones(new GameObject("jntRootCH3P"), false);
+                bones[0].parent = m.transform;
+                SkinnedMeshRenderer skin = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
+                skin.transform.parent = m.transform;
+                skin.bones = bones;
+                skin.rootBone = bones[0];
+            });
+            ragdollPrefab = Engine.CreatePrefab("Ragdoll", r => Bones(r, true));
             GameObject player = Engine.CreatePrefab("Player", p =>
             {
                 p.AddComponent<Rigidbody>();
@@ -33,6 +46,7 @@ namespace Host
                 p.AddComponent<Player>();
                 p.AddComponent<CharacterAudio>();
                 p.AddComponent<AudioSource>();
+                Body(p);
             });
             GameObject playerCamera = Engine.CreatePrefab("PlayerCamera", c =>
             {
@@ -94,6 +108,29 @@ namespace Host
             g.AddComponent<OnSeeCorpseStartAlarm>();
             g.AddComponent<CharacterAudio>();
             g.AddComponent<AudioSource>();
+            Body(g);
+        }
+
+        /// <summary>What the editor's character prefabs hold beside the scripts: an animator, the blank model and its blank ragdoll.</summary>
+        static void Body(GameObject character)
+        {
+            character.AddComponent<Animator>();
+            character.AddComponent<CharacterGraphicsPlacer>().CharacterModel = characterModelPrefab.GetComponent<CharacterModel>();
+            character.AddComponent<CharacterDeathController>().RagdollPrefab = ragdollPrefab;
+        }
+
+        /// <summary>Puts the knees (with a Rigidbody in the ragdoll) and the weapon point under the skeleton root; returns the root and the three.</summary>
+        static Transform[] Bones(GameObject root, bool ragdoll)
+        {
+            List<Transform> bones = new List<Transform> { root.transform };
+            foreach (string name in new[] { "jntKneeL", "jntKneeR", "jntWeaponR" })
+            {
+                GameObject bone = new GameObject(name);
+                bone.transform.parent = root.transform;
+                if (ragdoll && name != "jntWeaponR") bone.AddComponent<Rigidbody>();
+                bones.Add(bone.transform);
+            }
+            return bones.ToArray();
         }
 
         public static BoxCollider Box(GameObject gameObject, Vector3 center, Vector3 size, bool trigger)
