@@ -58,6 +58,26 @@ public class GuardAndAlarmTests
         Assert.False(GameManager.AlarmTriggered);
     }
 
+    [Fact]
+    public void GuardWalksItsPatrolPointsInTurnFromPointOne()
+    {
+        Game.LoadMission();
+        PatrolAround patrol = ((NPC)Object.FindObjectsOfType(typeof(NPC))[0]).GetComponent<PatrolAround>();
+        GameObject third = new GameObject("PatrolPoint3");
+        third.transform.position = new Vector3(0f, 0f, 20f);
+        patrol.PatrolPoints = patrol.PatrolPoints.Append(third.transform).ToArray();
+        Game.SkipIntro();
+
+        var reached = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 600 && reached.Count < 4; i++)
+        {
+            Engine.Frame();
+            int at = System.Array.FindIndex(patrol.PatrolPoints, p => Distance(p, patrol.gameObject) < 1.1f);
+            if (at >= 0 && (reached.Count == 0 || reached[^1] != at)) reached.Add(at);
+        }
+        Assert.Equal(new[] { 1, 2, 0, 1 }, reached);
+    }
+
     [Theory]
     [InlineData(0f, 5f, true)]
     [InlineData(35f, 6f, true)]

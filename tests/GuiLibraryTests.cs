@@ -198,6 +198,13 @@ public class GuiLibraryTests
     }
 
     [Fact]
+    public void FrameWithoutAnOwnerIsDestroyedWithoutError()
+    {
+        Load();
+        new UIFrame((UIFrame)null, P.SetWidth(40, ScaleType.None), P.SetHeight(20, ScaleType.None)).Destroy();
+    }
+
+    [Fact]
     public void GameObjectHolderKeepsItsObjectUnderTheFramesCentre()
     {
         GameObject cube = null;

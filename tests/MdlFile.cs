@@ -27,9 +27,10 @@ internal static class MdlFile
         w.Write(0);                                                  // flags
         Ints(w, 2, BoneIndex, 0, 0, 0, 0, 1, SeqIndex, 0, 0, 0, 0, 0, 0, 0, 0, 1, BodyPartIndex, 0, 0, 0, 0, 0, 0, 0, 0);
 
-        // Root bone at (1, 0, 0) turned 90 degrees about z; its child at (0, 2, 0).
+        // Root bone at (1, 0, 0) turned 90 degrees about z; its child at (0, 2, 0), rolled 90 degrees about x
+        // and then turned 90 degrees about z.
         Bone(w, "root", -1, 1, 0, 0, 0, 0, 1.5707964f);
-        Bone(w, "child", 0, 0, 2, 0, 0, 0, 0);
+        Bone(w, "child", 0, 0, 2, 0, 1.5707964f, 0, 1.5707964f);
 
         Text(w, "body", 64); Ints(w, 1, 1, ModelIndex);
         Text(w, "model", 64); w.Write(0); w.Write(4f);

@@ -75,6 +75,11 @@ public class MissionPlayTests
         Assert.True(GameManager.AlarmTriggered);
         Game.Tap(KeyCode.E);
         Assert.False(GameManager.AlarmTriggered);
+        // A press that begins in a frame with no physics step is used at the next step.
+        Time.timeScale = 0.5f;
+        Hold(0.04f, KeyCode.E);
+        Time.timeScale = 1f;
+        Assert.True(GameManager.AlarmTriggered);
 
         c.AddWeapon<Pistol>(1);
         c.AddWeapon<Smg>(1);
@@ -92,6 +97,7 @@ public class MissionPlayTests
         Character c = StartMission();
         Character guard = Guard();
         guard.GetComponent<NPC>().enabled = false;
+        guard.StopMoving();
         Pistol pistol = c.AddWeapon<Pistol>(3);
         Smg smg = c.AddWeapon<Smg>(10);
         Shotgun shotgun = c.AddWeapon<Shotgun>(2);
@@ -135,13 +141,18 @@ public class MissionPlayTests
         Assert.Equal(7, smg.AmmoCount);
         Input.ReleaseMouse(0);
 
-        // Shotgun: one shot 0.6 s after the press.
+        // Shotgun: a click fires at once; a press within 0.6 s of that shot waits out the rest.
         Game.Tap(KeyCode.Alpha3);
         Input.PressMouse(0);
-        Engine.Run(0.6f);
-        Assert.Equal(2, shotgun.AmmoCount);
         Engine.Run(0.1f);
         Assert.Equal(1, shotgun.AmmoCount);
+        Input.ReleaseMouse(0);
+        Engine.Frame();
+        Input.PressMouse(0);
+        Engine.Run(0.3f);
+        Assert.Equal(1, shotgun.AmmoCount);
+        Engine.Run(0.3f);
+        Assert.Equal(0, shotgun.AmmoCount);
         Input.ReleaseMouse(0);
         Engine.Run(3f);
         Assert.Equal(42f - 3 * 8f - 50f, guard.CurrentHealth);

@@ -120,10 +120,10 @@ public class SceneryAndModelTests
         try { Engine.LoadScene("Test"); }
         finally { File.Delete(path); }
 
-        // Root at (1,0,0) turned 90 degrees about z (x goes to y); the child 2 up the root's y,
-        // so its origin lands at (-1,0,0), turned alike.
+        // Root at (1,0,0) turned 90 degrees about z (x goes to y); the child 2 up the root's y, so its
+        // origin lands at (-1,0,0). The child rolls about x first, then turns about z: its y goes to z.
         Mesh mesh = model.GetComponent<MeshFilter>().mesh;
-        Vector3[] expected = { new(1, 0, 0), new(1, 1, 0), new(-2, 0, 0), new(-2, 1, 0), new(-1, 0, 1) };
+        Vector3[] expected = { new(1, 0, 0), new(1, 1, 0), new(-1, 0, 1), new(-2, 0, 1), new(-1, 1, 0) };
         Assert.Equal(expected.Length, mesh.vertices.Length);
         for (int i = 0; i < expected.Length; i++) Near(expected[i], mesh.vertices[i]);
         Assert.Equal(new[] { 0, 1, 2, 2, 1, 3, 4, 3, 2, 4, 2, 1 }, mesh.triangles);
@@ -137,5 +137,6 @@ public class SceneryAndModelTests
         Near(new Vector3(1, 0, 0), root.localPosition);
         Near(new Vector3(0, 2, 0), child.localPosition);
         Near(new Vector3(-1, 0, 0), child.position);
+        Near(new Vector3(0, 0, 1), child.localRotation * Vector3.up);
     }
 }

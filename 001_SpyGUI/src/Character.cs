@@ -104,7 +104,7 @@ public class Character : MonoBehaviour {
 	{
 		get
 		{
-			return MoveDirection.x != 0 || MoveDirection.y != 0 && IsLiving;
+			return (MoveDirection.x != 0 || MoveDirection.y != 0) && IsLiving;
 		}
 	}
 	

@@ -35,6 +35,11 @@ public class DeadCharacter : MonoBehaviour
                 character.CurrentlyCarryingCorpse._holder = null;
             }
 
+            if(_holder != null)
+            {
+                _holder.CurrentlyCarryingCorpse = null;
+            }
+
             Debug.Log("carrying corpse mode");
             _holder = character;
             character.CurrentlyCarryingCorpse = this;

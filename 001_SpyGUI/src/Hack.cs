@@ -166,9 +166,8 @@ public class Hack : MonoBehaviour
         if (!GameManager.PlayerDied)
         {
             Character character = other.GetComponent<Character>();
-            // Assumes every collider entering has a Character component. GetComponent returns null
-            // otherwise.
-            if (character.Team == Team.PlayerTeam)
+            // A collider without a Character, such as a bullet, is ignored.
+            if (character != null && character.Team == Team.PlayerTeam)
             {
                 inside = true;
                 if (!open)
@@ -185,19 +184,20 @@ public class Hack : MonoBehaviour
         if (!GameManager.PlayerDied)
         {
             Character character = other.GetComponent<Character>();
-            if (character.Team == Team.PlayerTeam)
+            if (character != null && character.Team == Team.PlayerTeam)
             {
                 if (inside == true)
                 {
                     if (Input.GetKeyUp(KeyCode.E) && !open)
                     {
                         // New digits are generated only on a fresh attempt. After leaving and
-                        // returning, the same digits are shown again.
+                        // returning, the same digits are shown again and take input again.
                         if (timer == 0.0f)
                             GenerateLetters();
 
                         showGUI = true;
                         pointer[0] = true;
+                        ready = true;
 
                         startTimer = true;
                     }
@@ -212,7 +212,7 @@ public class Hack : MonoBehaviour
         if (!GameManager.PlayerDied)
         {
             Character character = other.GetComponent<Character>();
-            if (character.Team == Team.PlayerTeam)
+            if (character != null && character.Team == Team.PlayerTeam)
             {
                 inside = false;
                 showGUI = false;
@@ -221,6 +221,7 @@ public class Hack : MonoBehaviour
                 for (int i = 0; i < NumberCount; i++)
                     pointer[i] = false;
 
+                ready = false;
                 GetComponentInChildren<SkinnedMeshRenderer>().material = main;
             }
         }

@@ -53,9 +53,10 @@ class HalfLifeModelRenderer : MonoBehaviour
         {
             StudioBone bone = _mdl.StudioHeader.Bones[i];
             Vector3 positon = new Vector3(bone.value[0], bone.value[1], bone.value[2]);
-            // Bone angles are stored in radians; Unity's Euler takes degrees.
-            Vector3 angles = new Vector3(bone.value[3] * Mathf.Rad2Deg, bone.value[4] * Mathf.Rad2Deg, bone.value[5] * Mathf.Rad2Deg);
-            Quaternion rotation = Quaternion.Euler(angles);
+            // Bone angles are stored in radians and turn about x, then y, then z, which is not
+            // Unity's Euler order.
+            Vector3 angles = new Vector3(bone.value[3], bone.value[4], bone.value[5]);
+            Quaternion rotation = AngleQuaternion(angles);
 
             // Each bone becomes a GizmoCube object so the skeleton shows in the scene view.
             cubes[i] = new GameObject(bone.name, typeof(GizmoCube));
@@ -113,8 +114,8 @@ class HalfLifeModelRenderer : MonoBehaviour
         {
             StudioBone bone = _mdl.StudioHeader.Bones[b];
             Vector3 position = new Vector3(bone.value[0], bone.value[1], bone.value[2]);
-            Vector3 angles = new Vector3(bone.value[3] * Mathf.Rad2Deg, bone.value[4] * Mathf.Rad2Deg, bone.value[5] * Mathf.Rad2Deg);
-            Quaternion rotation = Quaternion.Euler(angles);
+            Vector3 angles = new Vector3(bone.value[3], bone.value[4], bone.value[5]);
+            Quaternion rotation = AngleQuaternion(angles);
             Matrix4x4 relativeTransform = Matrix4x4.TRS(position, rotation, new Vector3(1, 1, 1));
 
             // Root bones keep their local matrix; children compose parent times local, so parents

@@ -18,8 +18,8 @@ public class Laser : MonoBehaviour
         {
             Character character = other.GetComponent<Character>();
             // Only the player team sets off the alarm, and once set it stays set. A collider
-            // without a Character would throw here.
-            if (character.Team == Team.PlayerTeam)
+            // without a Character is ignored.
+            if (character != null && character.Team == Team.PlayerTeam)
             {
                 GameManager.AlarmTriggered = true;
             }

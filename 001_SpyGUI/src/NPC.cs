@@ -245,7 +245,8 @@ public class NPC : MonoBehaviour
 
     public void ClearPathInfo()
     {
-        _tickAfterLastPathCalculation = 0;
+        // Past the 25 tick wait, so the next CalculatePathToNewTarget calculates at once.
+        _tickAfterLastPathCalculation = 26;
         // Index 1 skips corner 0, which is the start position itself.
         _pathCornerLastIndex = 1;
         _navMeshPath = new UnityEngine.NavMeshPath();

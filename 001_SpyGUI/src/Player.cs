@@ -129,9 +129,9 @@ public class Player : MonoBehaviour
         _character.CrouchMode = Input.GetKey(KeyCode.C);
         _character.RunMode = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 
-        // GetKeyDown can be missed or repeated between FixedUpdate ticks. The flag makes sure a
-        // use fires at most once per press, until E is released.
-        if(Input.GetKeyDown(KeyCode.E)
+        // GetKeyDown is missed in a frame with no FixedUpdate tick, so the held key is read. The
+        // flag makes sure a use fires at most once per press, until E is released.
+        if(Input.GetKey(KeyCode.E)
             && !_useMessageFired)
         {
             _useMessageFired = true;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Fires once per BeginUse, and each new press restarts the cooldown.
+/// Fires once per BeginUse, so the trigger must be pressed again for the next shot.
 /// </summary>
 public class Shotgun : Weapon
 {
@@ -29,8 +29,6 @@ public class Shotgun : Weapon
     public override void BeginUse()
     {
         _shotgunUsable = true;
-        // Resetting the timer here means the shot comes only 0.6 s after the press.
-        _weaponReloadCheckTime = 0f;
     }
 
     public override void EndUse()

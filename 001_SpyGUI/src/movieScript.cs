@@ -6,6 +6,7 @@ using UnityEngine;
 public class movieScript : MonoBehaviour
 {
     private MovieTexture mt;
+    private int _inside;
 
     void Start()
     {
@@ -21,13 +22,17 @@ public class movieScript : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
+        _inside++;
         GetComponent<AudioSource>().Play();
         mt.Play();
     }
 
     void OnTriggerExit(Collider other)
     {
-        // Pause keeps the position, so a new entry resumes where playback stopped.
+        // Only the last one out pauses. Pause keeps the position, so a new entry resumes where
+        // playback stopped.
+        if (--_inside > 0)
+            return;
         GetComponent<AudioSource>().Pause();
         mt.Pause();
     }

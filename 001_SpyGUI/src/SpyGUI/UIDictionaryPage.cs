@@ -16,6 +16,7 @@ namespace SpyGUI
             base(PageDictionary, UIPositionParameter.FitTo(PageDictionary))
         {
             Name = name;
+            pageName = name;
             pageDictionary = PageDictionary;
         }
 

@@ -511,8 +511,9 @@ namespace SpyGUI
         public override void Destroy()
         {
             base.Destroy();
-            // Needs an owner.
-            Owner.RemoveChild(this);
+            // A root has no owner to leave.
+            if (Owner != null)
+                Owner.RemoveChild(this);
         }
 
         public string Text

@@ -304,12 +304,12 @@ namespace SpyGUI
         }
 
         /// <summary>
-        /// Removes this region only from its owner's list of dependents. With a null Owner, such as
-        /// the root, this throws NullReferenceException.
+        /// Removes this region from the dependents of every region it anchors to.
         /// </summary>
         public virtual void Destroy()
         {
-            Owner.RemoveChildRegion(this);
+            foreach (var dependedRegion in dependedPositionInfos)
+                dependedRegion.RemoveChildRegion(this);
         }
         #endregion
 
