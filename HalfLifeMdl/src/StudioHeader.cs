@@ -131,8 +131,7 @@ namespace HalfLifeMdl
             for (int i = 0; i < numbones; i++)
             {
                 Bones[i] = new StudioBone();
-                // Stride 112 must equal StudioBone.SizeOf; e.g. bone 3 starts at boneindex + 336.
-                Bones[i].ReadFromByteArray(data, boneindex + (112 * i));
+                Bones[i].ReadFromByteArray(data, boneindex + (StudioBone.SizeOf * i));
             }
 
             CheckRange(data, bodypartindex, numbodyparts, StudioBodyPart.SizeOf);
@@ -140,9 +139,8 @@ namespace HalfLifeMdl
             for (int i = 0; i < numbodyparts; i++)
             {
                 StudioBodyPart bodyPart = new StudioBodyPart();
-                // Stride 76 must equal StudioBodyPart.SizeOf. Each body part reads its own models,
-                // meshes and triangles here.
-                bodyPart.ReadFromByteArray(data, bodypartindex + (76 * i));
+                // Each body part reads its own models, meshes and triangles here.
+                bodyPart.ReadFromByteArray(data, bodypartindex + (StudioBodyPart.SizeOf * i));
                 BodyParts[i] = bodyPart;
             }
 
@@ -151,8 +149,7 @@ namespace HalfLifeMdl
             for (int i = 0; i < numseq; i++)
             {
                 Sequences[i] = new StudioSequenceDescription();
-                // Stride 176 must equal StudioSequenceDescription.SizeOf.
-                Sequences[i].ReadFromByteArray(data, seqindex + (176 * i));
+                Sequences[i].ReadFromByteArray(data, seqindex + (StudioSequenceDescription.SizeOf * i));
             }
         }
 

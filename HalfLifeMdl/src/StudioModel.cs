@@ -71,8 +71,7 @@ namespace HalfLifeMdl
             for (int i = 0; i < nummesh; i++)
             {
                 StudioMesh mesh = new StudioMesh();
-                // Stride 20 must equal StudioMesh.SizeOf.
-                mesh.ReadFromByteArray(data, meshindex + (20 * i));
+                mesh.ReadFromByteArray(data, meshindex + (StudioMesh.SizeOf * i));
                 Meshes[i] = mesh;
             }
         }
