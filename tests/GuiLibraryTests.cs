@@ -118,7 +118,7 @@ public class GuiLibraryTests
     {
         UIFrame root = Load();
         UIEditBox box = new UIEditBox(root, At(root, 100, 100, 300, 40)) { MaxChars = 5 };
-        box.AttacthOnChangeController(text => !text.Any(char.IsDigit));
+        box.AttachOnChangeController(text => !text.Any(char.IsDigit));
         var changes = new List<string>();
         box.TextChanged += (s, e) => changes.Add(e.Text);
 

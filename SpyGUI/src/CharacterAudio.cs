@@ -8,7 +8,7 @@ using UnityEngine;
 public class CharacterAudio : MonoBehaviour
 {
     private Character _character;
-    private float _lastCharcterMoveTime;
+    private float _lastCharacterMoveTime;
     private bool _deathPlayed;
     
     void Awake()
@@ -19,7 +19,7 @@ public class CharacterAudio : MonoBehaviour
     void Update()
     {
         // The timer keeps counting while standing, so the first step after a pause sounds at once.
-        _lastCharcterMoveTime += Time.deltaTime;
+        _lastCharacterMoveTime += Time.deltaTime;
         // The flag makes the death sound play only once.
         if (!_character.IsLiving && !_deathPlayed)
         {
@@ -37,15 +37,15 @@ public class CharacterAudio : MonoBehaviour
             else if (_character.CurrentlyRunning)
                 walkTime = 0.3f;
             
-            if(_lastCharcterMoveTime > walkTime)
+            if(_lastCharacterMoveTime > walkTime)
             {
                 AudioManager.PlayCharacterWalkAudio(_character);
-                _lastCharcterMoveTime = 0f;
+                _lastCharacterMoveTime = 0f;
             }
         }
     }
     
-    void OnWeaponChange(Weapon wepaon)
+    void OnWeaponChange(Weapon weapon)
     {
         AudioManager.PlayWeaponChangeAudio(_character);
     }

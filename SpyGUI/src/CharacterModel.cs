@@ -32,7 +32,7 @@ public class CharacterModel : MonoBehaviour
     {
         if (WeaponPoint == null)
         {
-            WeaponPoint = FindRecursivly(transform, weaponPointName);
+            WeaponPoint = FindRecursively(transform, weaponPointName);
 
             if (WeaponPoint == null)
             {
@@ -44,7 +44,7 @@ public class CharacterModel : MonoBehaviour
     /// <summary>
     /// Checks the direct children before going deeper and returns the first match, or null.
     /// </summary>
-    public static Transform FindRecursivly(Transform parent, string name)
+    public static Transform FindRecursively(Transform parent, string name)
     {
         for (int i = 0; i < parent.childCount; ++i)
         {
@@ -59,7 +59,7 @@ public class CharacterModel : MonoBehaviour
         for (int i = 0; i < parent.childCount; ++i)
         {
             Transform t = parent.GetChild(i);
-            Transform result = FindRecursivly(t, name);
+            Transform result = FindRecursively(t, name);
 
             if (result != null)
             {

@@ -49,7 +49,7 @@ public class GameManager : MonoBehaviour
         AlarmTriggered = false;
         Time.timeScale = 0.0f;
         // The first instance survives scene loads; copies in later scenes destroy themselves but
-        // still trigger OnmissionLoad on the kept instance.
+        // still trigger OnMissionLoad on the kept instance.
         if (_instance == null)
         {
             DontDestroyOnLoad(gameObject);
@@ -71,7 +71,7 @@ public class GameManager : MonoBehaviour
 
         if (_gameStartMode != GameState.NotStarted)
         {
-            _instance.OnmissionLoad();
+            _instance.OnMissionLoad();
         }
     }
 
@@ -82,7 +82,7 @@ public class GameManager : MonoBehaviour
         {
             _cameraDarkenerRatio = 0.0f;    
             NextMissionName = Application.loadedLevelName;
-            OnmissionLoad();
+            OnMissionLoad();
         }
 
         if (_gameStartMode == GameState.Started &&
@@ -198,7 +198,7 @@ public class GameManager : MonoBehaviour
         Time.timeScale = 0.0f;
         MissionLoadingState = MissionLoadState.Ending;
         _gameStartMode = GameState.Ending;
-        // Null next mission makes OnmissionLoad fall back to NoMission.
+        // Null next mission makes OnMissionLoad fall back to NoMission.
         NextMissionName = null;
     }
 
@@ -231,7 +231,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Replaces the mission component, cameras and player for the newly loaded scene.
     /// </summary>
-    private void OnmissionLoad()
+    private void OnMissionLoad()
     {
         Debug.Log(NextMissionName);
         if (CurrentMission != null)

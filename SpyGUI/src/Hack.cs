@@ -26,7 +26,7 @@ public class Hack : MonoBehaviour
     private float t;
     public float HackTimer;
 	private float timer;
-	private float timer2;
+	private float openTimer;
 
     private Material main;
 
@@ -57,7 +57,7 @@ public class Hack : MonoBehaviour
 
         t = 0;
         timer = 0;
-        timer2 = 0;
+        openTimer = 0;
 
         screenX = 50;
         screenY = 150;
@@ -116,7 +116,7 @@ public class Hack : MonoBehaviour
                                 open = true;
                                 Laser.SetActive(false);
                                 startTimer = false;
-                                timer2 = 0.0f;
+                                openTimer = 0.0f;
                                 point = 0;
 							}
 						}
@@ -144,7 +144,7 @@ public class Hack : MonoBehaviour
             {
                 // Restarting the lock resets the countdown to zero, so the next E press generates
                 // new digits.
-                if(timer2 >= ReactivateTimer)
+                if(openTimer >= ReactivateTimer)
                 {
                     open = false;
                     showGUI = false;
@@ -152,7 +152,7 @@ public class Hack : MonoBehaviour
                     timer = 0;
                 }
 
-                timer2 += Time.deltaTime;
+                openTimer += Time.deltaTime;
             }
         }
 

@@ -52,7 +52,7 @@ class HalfLifeModelRenderer : MonoBehaviour
         for (int i = 0; i < _mdl.StudioHeader.Bones.Length; ++i)
         {
             StudioBone bone = _mdl.StudioHeader.Bones[i];
-            Vector3 positon = new Vector3(bone.value[0], bone.value[1], bone.value[2]);
+            Vector3 position = new Vector3(bone.value[0], bone.value[1], bone.value[2]);
             // Bone angles are stored in radians and turn about x, then y, then z, which is not
             // Unity's Euler order.
             Vector3 angles = new Vector3(bone.value[3], bone.value[4], bone.value[5]);
@@ -70,7 +70,7 @@ class HalfLifeModelRenderer : MonoBehaviour
                 cubes[i].transform.parent = cubes[bone.parent].transform;
             }
             cubes[i].transform.localRotation = rotation;
-            cubes[i].transform.localPosition = positon;
+            cubes[i].transform.localPosition = position;
         }
     }
 

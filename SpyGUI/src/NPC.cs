@@ -112,14 +112,14 @@ public class NPC : MonoBehaviour
         AIComponent decidedAIComponent = null;
         // Starts at zero, so a component must return a positive priority to be chosen. Ties keep
         // the first component in GetComponents order.
-        int maxDecidedAgenity = 0;
+        int maxDecidedPriority = 0;
 
         foreach(AIComponent aiComponent in _aiComponents)
         {
-            int aiAgenity = aiComponent.Decide();
-            if(aiAgenity > maxDecidedAgenity)
+            int aiPriority = aiComponent.Decide();
+            if(aiPriority > maxDecidedPriority)
             {
-                maxDecidedAgenity = aiAgenity;
+                maxDecidedPriority = aiPriority;
                 decidedAIComponent = aiComponent;
             }
         }

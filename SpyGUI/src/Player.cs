@@ -37,12 +37,12 @@ public class Player : MonoBehaviour
         // centre. It does not need to be an enemy.
         if(Physics.Raycast(ray, out hit))
         {
-            Character chracter = hit.collider.GetComponent<Character>();
+            Character character = hit.collider.GetComponent<Character>();
 
-            if(chracter != null && chracter != _character)
+            if(character != null && character != _character)
             {
                 enemyCaught = true;
-                Vector3 direction = chracter.transform.position - transform.position;
+                Vector3 direction = character.transform.position - transform.position;
                 Vector2 newCharacterDirection = new Vector2(direction.x, direction.z);
                 newCharacterDirection.Normalize();
                 _character.SetDirection(newCharacterDirection);

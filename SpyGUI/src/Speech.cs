@@ -4,10 +4,10 @@ using UnityEngine;
 /// Types a fixed sentence out one character at a time.
 /// </summary>
 public class Speech : MonoBehaviour {
- float num;
-    string sentence = string.Empty;
+ float shownLength;
+    string shownText = string.Empty;
 	
-    string word ="Labels have no <b>user interaction</b>, do not catch \nmouse clicks and are always rendered in normal style.";
+    string fullText ="Labels have no <b>user interaction</b>, do not catch \nmouse clicks and are always rendered in normal style.";
 
 	// Use this for initialization
 	void Start () {
@@ -18,12 +18,12 @@ public class Speech : MonoBehaviour {
 	void Update () {
 		 // Reveals about 30% of the text per second of game time, all of it after roughly 3.3
 		 // seconds, after which Lerp clamps to the full length.
-		 num = Mathf.Lerp (0, word.Length * 1, Time.time * 0.3f);
-		sentence = word.Substring(0, (int)num);
+		 shownLength = Mathf.Lerp (0, fullText.Length, Time.time * 0.3f);
+		shownText = fullText.Substring(0, (int)shownLength);
 	}
 	
 	void OnGUI()
 	{
-		GUI.Label(new Rect(300, 20, 700,50),sentence);
+		GUI.Label(new Rect(300, 20, 700,50),shownText);
 	}
 }

@@ -29,7 +29,7 @@ namespace SpyGUI
         public event TextChangedEventHandler TextChanged;
 
 
-        public void AttacthOnChangeController(TextControlDelegate attachedController)
+        public void AttachOnChangeController(TextControlDelegate attachedController)
         {
             controller = attachedController;
         }

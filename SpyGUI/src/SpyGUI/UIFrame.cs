@@ -300,17 +300,17 @@ namespace SpyGUI
 
             if (PassEventsToChildren)
             {
-                foreach (UIFrame footer in UIChildrenList)
+                foreach (UIFrame child in UIChildrenList)
                 {
-                    if (footer.Enabled)
+                    if (child.Enabled)
                     {
-                        float TestX = MouseDownX - footer.X;
-                        float TestY = MouseDownY - footer.Y;
+                        float TestX = MouseDownX - child.X;
+                        float TestY = MouseDownY - child.Y;
 
-                        if (footer.CoordTestInside(TestX, TestY))
+                        if (child.CoordTestInside(TestX, TestY))
                         {
-                            tFrame = footer.MouseDownController(MouseDownX, MouseDownY);
-                            newFrame = footer;
+                            tFrame = child.MouseDownController(MouseDownX, MouseDownY);
+                            newFrame = child;
                             haveInside = true;
                             break;
                         }
@@ -349,11 +349,11 @@ namespace SpyGUI
 
             if (PassEventsToChildren)
             {
-                foreach (UIFrame footer in UIChildrenList)
+                foreach (UIFrame child in UIChildrenList)
                 {
-                    if (footer.Enabled && footer.CoordTestInside(footer.RelativeMouseX, footer.RelativeMouseY))
+                    if (child.Enabled && child.CoordTestInside(child.RelativeMouseX, child.RelativeMouseY))
                     {
-                        footer.MouseUpController(MouseDownX, MouseDownY);
+                        child.MouseUpController(MouseDownX, MouseDownY);
                         haveInside = true;
                         break;
                     }
@@ -383,24 +383,24 @@ namespace SpyGUI
 
             if (PassEventsToChildren)
             {
-                foreach (UIFrame footer in UIChildrenList)
+                foreach (UIFrame child in UIChildrenList)
                 {
-                    if (footer.Enabled)
+                    if (child.Enabled)
                     {
                         if (OwnerForceYou)
                         {
                             // A forced owner forces its whole subtree to leave.
-                            footer.MouseEnterLeaveController(true);
+                            child.MouseEnterLeaveController(true);
                         }
                         else
                         {
                             if (!childrenInside)
                             {
-                                childrenInside = footer.MouseEnterLeaveController(false);
+                                childrenInside = child.MouseEnterLeaveController(false);
                             }
                             else
                             {
-                                footer.MouseEnterLeaveController(true);
+                                child.MouseEnterLeaveController(true);
                             }
                         }
                     }
@@ -449,21 +449,21 @@ namespace SpyGUI
 
             if (PassEventsToChildren)
             {
-                foreach (UIFrame footer in UIChildrenList)
+                foreach (UIFrame child in UIChildrenList)
                 {
-                    if (footer.Enabled)
+                    if (child.Enabled)
                     {
-                        if (footer == IgnoreObject)
+                        if (child == IgnoreObject)
                         {
                             continue;
                         }
 
-                        float TestX = AbsoluteX - footer.X;
-                        float TestY = AbsoluteY - footer.Y;
+                        float TestX = AbsoluteX - child.X;
+                        float TestY = AbsoluteY - child.Y;
 
-                        if (footer.CoordTestInside(TestX, TestY))
+                        if (child.CoordTestInside(TestX, TestY))
                         {
-                            return footer.GetFrontObject(AbsoluteX, AbsoluteY, IgnoreObject);
+                            return child.GetFrontObject(AbsoluteX, AbsoluteY, IgnoreObject);
                         }
                     }
                 }

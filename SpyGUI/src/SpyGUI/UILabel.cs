@@ -75,9 +75,9 @@ namespace SpyGUI
             float actualScaleX = scaleFactor * UIManager.VerticalScaleValue * WidthScale;
             float actualScaleY = scaleFactor * UIManager.VerticalScaleValue * HeightScale;
             staticStyle.alignment = alignment;
-            float maxWidth = actualScaleY * Skin.label.CalcHeight(new GUIContent(Text), width / actualScaleX);
+            float height = actualScaleY * Skin.label.CalcHeight(new GUIContent(Text), width / actualScaleX);
             staticStyle.alignment = prevAlignment;
-            return maxWidth;
+            return height;
         }
 
         public int FontSize

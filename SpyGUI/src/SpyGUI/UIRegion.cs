@@ -592,11 +592,11 @@ namespace SpyGUI
             else
             {
 
-                foreach (var parameters in positionParameters)
+                foreach (var parameter in positionParameters)
                 {
                     XmlElement positionParameterRoot = document.CreateElement("PositionParameter");
                     node.AppendChild(positionParameterRoot);
-                    parameters.SaveToXml(positionParameterRoot, document);
+                    parameter.SaveToXml(positionParameterRoot, document);
 
                 }
             }
