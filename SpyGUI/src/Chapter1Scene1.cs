@@ -37,7 +37,7 @@ public class Chapter1Scene1 : Mission
 
         // Times are seconds since PrepareMission in unscaled time, since the game is frozen during
         // the intro.
-        if (Time.realtimeSinceStartup - _missionStartTimer < +2.5f)
+        if (Time.realtimeSinceStartup - _missionStartTimer < 2.5f)
         {
             _introState = 0;
             return true;

@@ -409,7 +409,7 @@ public class Character : MonoBehaviour {
 	{
 		for (int i = 0; i < Weapons.Count;i++)
 		{
-			if ((Weapons[i]) is T)
+			if (Weapons[i] is T)
 			{
 				CurrentWeapon = Weapons[i];
 				break;	
@@ -421,12 +421,12 @@ public class Character : MonoBehaviour {
 	{
 		for (int i = 0; i < Weapons.Count;i++)
 		{
-			if ((Weapons[i]) is T)
+			if (Weapons[i] is T)
 			{
 				return Weapons[i] as T;
 			}
 		}
-		return (T)null;
+		return null;
 	}
 	
 	/// <summary>

@@ -188,8 +188,7 @@ public class CharacterDeathController : MonoBehaviour
         output.Add(root.gameObject.name, root);
         for(int i = 0; i < root.childCount; i++)
         {
-            Transform c_root = root.GetChild(i);
-            FillFromTransform(output, c_root);
+            FillFromTransform(output, root.GetChild(i));
         }
     }
 }

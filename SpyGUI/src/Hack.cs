@@ -78,8 +78,6 @@ public class Hack : MonoBehaviour
         kcode[6] = KeyCode.Keypad7;
         kcode[7] = KeyCode.Keypad8;
         kcode[8] = KeyCode.Keypad9; 
-        
-        return;
     }
 
     void Update()
@@ -155,10 +153,6 @@ public class Hack : MonoBehaviour
                 openTimer += Time.deltaTime;
             }
         }
-
-
-
-		return;
     }
 
     void OnTriggerEnter(Collider other)
@@ -231,9 +225,8 @@ public class Hack : MonoBehaviour
     {
         for (int i = 0; i < NumberCount; i++)
         {
-            var rnd = Random.Range(1, 10);
-            nums[i] = rnd;
-            letters[i] = "<size=50><color=#ffa500ff>" + rnd + "</color></size>";
+            nums[i] = Random.Range(1, 10);
+            letters[i] = "<size=50><color=#ffa500ff>" + nums[i] + "</color></size>";
         }
 
         ready = true;
@@ -259,7 +252,5 @@ public class Hack : MonoBehaviour
         {
             GUI.Label(new Rect(Screen.width / 2 - 125, 30 , 250, 40), "<size=30><color=#c0c0c0ff>Press <color=#ffa500ff><b>E</b></color> to Hack</color></size>");
         }
-
-        return;
     }
 }

@@ -30,7 +30,7 @@ public class PlayerStatsGUI : MonoBehaviour {
 				else
 				{
 					// Assumes the player object carries a Character; a missing one throws here.
-					Character playerCharacter = (Character)GameManager.PlayerObject.GetComponent<Character>();
+					Character playerCharacter = GameManager.PlayerObject.GetComponent<Character>();
 					GUI.Label(new Rect(10,10,250,40),"<size=30><color=#c0c0c0ff>Health: </color></size><size=30><color=#00cc00ff>" + playerCharacter.CurrentHealth.ToString("0.00") + "</color></size>");
 					GUI.Label(new Rect(10,50,250,40),"<size=30><color=#c0c0c0ff>Stamina: </color></size><size=30><color=#ffa500ff>" + playerCharacter.CurrentStamina.ToString("0.00") + "</color></size>");
 					if (playerCharacter.CurrentWeapon != null)

@@ -685,8 +685,7 @@ namespace SpyGUI
             XmlNode childrenNode = null;
             if (!savePositionParameters)
             {
-                XmlElement tChildrenNode = document.CreateElement("UIChildrenList");
-                childrenNode = self.AppendChild(tChildrenNode);
+                childrenNode = self.AppendChild(document.CreateElement("UIChildrenList"));
             }
 
             // save the children
