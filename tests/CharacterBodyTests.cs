@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 17-19: the ragdoll on death, the character's model and animator, and its sounds, through the blank
+/// The ragdoll on death, the character's model and animator, and its sounds, through the blank
 /// model and ragdoll that the Host's character prefabs carry.
 /// </summary>
 public class CharacterBodyTests

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13-16: keypad hack, lock pick, safe zone and corpse dragging, built as a scene would hold them.</summary>
+/// <summary>The keypad hack, lock pick, safe zone and corpse dragging, built as a scene would hold them.</summary>
 public class DeviceTests
 {
     static readonly Vector3 Spot = new Vector3(5f, 0f, 0f);

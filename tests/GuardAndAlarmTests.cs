@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9-11: the guard's AI, the alarm, and the mission end through a SceneLoader.</summary>
+/// <summary>The guard's AI, the alarm, and the mission end through a SceneLoader.</summary>
 public class GuardAndAlarmTests
 {
     static GameObject Player { get { return GameManager.PlayerObject; } }

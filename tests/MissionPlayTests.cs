@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4-8: the player's control, aim and fire, pickups, the HUD, death and restart in Chapter1Scene1.</summary>
+/// <summary>The player's control, aim and fire, pickups, the HUD, death and restart in Chapter1Scene1.</summary>
 public class MissionPlayTests
 {
     /// <summary>Starts the mission as the menu's Start does, skips the intro and waits out the fade-in.</summary>
