@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text;
 
 namespace HalfLifeMdl
@@ -65,6 +66,20 @@ namespace HalfLifeMdl
             CurrentIndex += maxCharacterCount;
 
             return label;
+        }
+
+        /// <summary>
+        /// Throws when count records of size bytes from offset do not lie inside the data. A zero
+        /// count always passes and negative values throw. The end is computed in long, so offset +
+        /// count * size cannot overflow; e.g. count 100000000 with size 112 would wrap in int.
+        /// </summary>
+        public static void CheckRange(byte[] data, int offset, int count, int size)
+        {
+            if (count == 0)
+                return;
+
+            if (count < 0 || offset < 0 || (long)offset + (long)count * size > data.Length)
+                throw new InvalidDataException("Count or offset lies outside the file data.");
         }
 
         public Vector3 ReadVector3()

@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace HalfLifeMdl
 {
     /// <summary>
@@ -26,7 +24,7 @@ namespace HalfLifeMdl
             Base = reader.ReadInt();
             Modelindex = reader.ReadInt();
 
-            CheckRange(data, Modelindex, Nummodels, StudioModel.SizeOf);
+            DataReader.CheckRange(data, Modelindex, Nummodels, StudioModel.SizeOf);
             Models = new StudioModel[Nummodels];
             for (int i = 0; i < Nummodels; i++)
             {
@@ -34,19 +32,6 @@ namespace HalfLifeMdl
                 model.ReadFromByteArray(data, Modelindex + (StudioModel.SizeOf * i));
                 Models[i] = model;
             }
-        }
-
-        /// <summary>
-        /// Same rule as the other range checks: a zero count always passes, negative values throw,
-        /// and the sum is computed in long.
-        /// </summary>
-        private static void CheckRange(byte[] data, int offset, int count, int size)
-        {
-            if (count == 0)
-                return;
-
-            if (count < 0 || offset < 0 || (long)offset + (long)count * size > data.Length)
-                throw new InvalidDataException("Count or offset lies outside the file data.");
         }
     }
 }

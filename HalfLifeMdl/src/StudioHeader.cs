@@ -126,7 +126,7 @@ namespace HalfLifeMdl
 
             // Validate the whole array span before allocating, so a corrupt count throws
             // InvalidDataException instead of allocating a huge array or reading past the end.
-            CheckRange(data, boneindex, numbones, StudioBone.SizeOf);
+            DataReader.CheckRange(data, boneindex, numbones, StudioBone.SizeOf);
             Bones = new StudioBone[numbones];
             for (int i = 0; i < numbones; i++)
             {
@@ -134,7 +134,7 @@ namespace HalfLifeMdl
                 Bones[i].ReadFromByteArray(data, boneindex + (StudioBone.SizeOf * i));
             }
 
-            CheckRange(data, bodypartindex, numbodyparts, StudioBodyPart.SizeOf);
+            DataReader.CheckRange(data, bodypartindex, numbodyparts, StudioBodyPart.SizeOf);
             BodyParts = new StudioBodyPart[numbodyparts];
             for (int i = 0; i < numbodyparts; i++)
             {
@@ -144,26 +144,13 @@ namespace HalfLifeMdl
                 BodyParts[i] = bodyPart;
             }
 
-            CheckRange(data, seqindex, numseq, StudioSequenceDescription.SizeOf);
+            DataReader.CheckRange(data, seqindex, numseq, StudioSequenceDescription.SizeOf);
             Sequences = new StudioSequenceDescription[numseq];
             for (int i = 0; i < numseq; i++)
             {
                 Sequences[i] = new StudioSequenceDescription();
                 Sequences[i].ReadFromByteArray(data, seqindex + (StudioSequenceDescription.SizeOf * i));
             }
-        }
-
-        /// <summary>
-        /// A count of zero passes whatever the offset. The long arithmetic keeps offset + count *
-        /// size from overflowing int; e.g. count 100000000 with size 112 would wrap in int.
-        /// </summary>
-        private static void CheckRange(byte[] data, int offset, int count, int size)
-        {
-            if (count == 0)
-                return;
-
-            if (count < 0 || offset < 0 || (long)offset + (long)count * size > data.Length)
-                throw new InvalidDataException("Count or offset lies outside the file data.");
         }
     }
 }

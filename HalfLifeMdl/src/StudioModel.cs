@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace HalfLifeMdl
 {
     /// <summary>
@@ -66,7 +64,7 @@ namespace HalfLifeMdl
             FillVerticesBoneIndex(data);
             FillNormalsBoneIndex(data);
 
-            CheckRange(data, meshindex, nummesh, StudioMesh.SizeOf);
+            DataReader.CheckRange(data, meshindex, nummesh, StudioMesh.SizeOf);
             Meshes = new StudioMesh[nummesh];
             for (int i = 0; i < nummesh; i++)
             {
@@ -79,7 +77,7 @@ namespace HalfLifeMdl
         private void FillVerticesBoneIndex(byte[] data)
         {
             // Size 1 here because each bone index is a single byte.
-            CheckRange(data, vertinfoindex, numverts, 1);
+            DataReader.CheckRange(data, vertinfoindex, numverts, 1);
             VerticesBoneIndex = new int[numverts];
 
             DataReader reader = new DataReader(data);
@@ -93,7 +91,7 @@ namespace HalfLifeMdl
 
         private void FillNormalsBoneIndex(byte[] data)
         {
-            CheckRange(data, norminfoindex, numnorms, 1);
+            DataReader.CheckRange(data, norminfoindex, numnorms, 1);
             NormalsBoneIndex = new int[numnorms];
 
             DataReader reader = new DataReader(data);
@@ -108,7 +106,7 @@ namespace HalfLifeMdl
         private void FillVertices(byte[] data)
         {
             // Size 12 covers three 4-byte floats per vertex.
-            CheckRange(data, vertindex, numverts, 12);
+            DataReader.CheckRange(data, vertindex, numverts, 12);
             Vertices = new Vector3[numverts];
 
             DataReader reader = new DataReader(data);
@@ -122,7 +120,7 @@ namespace HalfLifeMdl
 
         private void FillNormals(byte[] data)
         {
-            CheckRange(data, normindex, numnorms, 12);
+            DataReader.CheckRange(data, normindex, numnorms, 12);
             Normals = new Vector3[numnorms];
 
             DataReader reader = new DataReader(data);
@@ -132,19 +130,6 @@ namespace HalfLifeMdl
             {
                 Normals[i] = reader.ReadVector3();
             }
-        }
-
-        /// <summary>
-        /// Same bounds rule as in StudioHeader: zero counts are skipped, negative values are
-        /// rejected, and the end is computed in long.
-        /// </summary>
-        private static void CheckRange(byte[] data, int offset, int count, int size)
-        {
-            if (count == 0)
-                return;
-
-            if (count < 0 || offset < 0 || (long)offset + (long)count * size > data.Length)
-                throw new InvalidDataException("Count or offset lies outside the file data.");
         }
     }
 }
